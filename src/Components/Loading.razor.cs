@@ -1,0 +1,8 @@
+using Microsoft.AspNetCore.Components;
+
+namespace MiriTor.Components
+{
+    public partial class Loading : LayoutComponentBase
+    {
+    }
+}
