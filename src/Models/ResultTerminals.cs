@@ -1,0 +1,9 @@
+namespace MiriTor.Models
+{
+    public class ResultTerminals
+    {
+        public int id { get; set; }
+
+        public string descripcion { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MiriTor.Models
+{
+    public class SelectTerminalsModel
+    {
+        public List<ResultTerminals> result { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MiriTor.Models
+{
+    public class WebViewersModel
+    {
+        public string Domain { get; set; }
+
+        public string Cfg { get; set; }
+    }
+}
