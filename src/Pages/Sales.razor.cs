@@ -99,16 +99,17 @@ namespace MiriTor.Pages
             builder.AddAttribute(34, "class", "form-control");
             builder.AddAttribute(35, "type", "datetime-local");
             builder.AddAttribute(36, "style", DateTimeInputStyle);
-            // Runs on every keystroke, before the change event, and copies the current
-            // startDateTime into the shared store so it is kept when the user leaves the screen.
+            // Runs on every keystroke, before the change event, and copies startDateTime into the
+            // shared store; the typed date itself reaches both through the binder below.
             builder.AddAttribute(37, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, HandleStartDateTimeChange));
             // The value is always written with the invariant culture and the same pattern the
             // datetime-local input uses, so the text the input gets back does not depend on the
             // device's regional settings.
             builder.AddAttribute(38, "value", BindConverter.FormatValue(startDateTime, DateTimeInputFormat, CultureInfo.InvariantCulture));
             // The binder parses the input's text with the same format and culture used when
-            // writing it, and assigns the result to startDateTime when the change event fires.
-            builder.AddAttribute(39, "onchange", EventCallback.Factory.CreateBinder(this, value => startDateTime = value, startDateTime, DateTimeInputFormat, CultureInfo.InvariantCulture));
+            // writing it, and assigns the result to startDateTime and to the shared store when the
+            // change event fires, so the new date is kept when the user leaves the screen.
+            builder.AddAttribute(39, "onchange", EventCallback.Factory.CreateBinder(this, value => PreservedVariables.preservedStartDateTime = startDateTime = value, startDateTime, DateTimeInputFormat, CultureInfo.InvariantCulture));
             // Tells the renderer that the onchange binder updates value, so the value the user has
             // typed is kept and not overwritten on the next render.
             builder.SetUpdatesAttributeName("value");
@@ -125,11 +126,11 @@ namespace MiriTor.Pages
             builder.AddAttribute(47, "class", "form-control");
             builder.AddAttribute(48, "type", "datetime-local");
             builder.AddAttribute(49, "style", DateTimeInputStyle);
-            // Same rule as the start input: copies the current endDateTime into the shared store
-            // on each input event.
+            // Same rule as the start input: copies endDateTime into the shared store on each input
+            // event, and the binder sets the typed date in both.
             builder.AddAttribute(50, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, HandleEndDateTimeChange));
             builder.AddAttribute(51, "value", BindConverter.FormatValue(endDateTime, DateTimeInputFormat, CultureInfo.InvariantCulture));
-            builder.AddAttribute(52, "onchange", EventCallback.Factory.CreateBinder(this, value => endDateTime = value, endDateTime, DateTimeInputFormat, CultureInfo.InvariantCulture));
+            builder.AddAttribute(52, "onchange", EventCallback.Factory.CreateBinder(this, value => PreservedVariables.preservedEndDateTime = endDateTime = value, endDateTime, DateTimeInputFormat, CultureInfo.InvariantCulture));
             builder.SetUpdatesAttributeName("value");
             builder.CloseElement();
             builder.CloseElement();
@@ -408,11 +409,13 @@ namespace MiriTor.Pages
 
             //EL AÑO PASADO
             case 8:  
-                // Both dates are built from the year alone, so each has a time of 00:00.
+                // Built from the year alone, so the start is 1 January at 00:00.
                 PreservedVariables.preservedStartDateTime = new DateTime(DateTime.Now.Year - 1, 1, 1);
                 startDateTime = PreservedVariables.preservedStartDateTime;
                     
-                PreservedVariables.preservedEndDateTime = new DateTime(DateTime.Now.Year - 1, 12, 31);
+                // Ends one tick before the next year begins, so 31 December is covered up to
+                // 23:59:59.9999999, as the previous month is in "El mes pasado".
+                PreservedVariables.preservedEndDateTime = startDateTime.AddYears(1).AddTicks(-1);
                 endDateTime = PreservedVariables.preservedEndDateTime;
 
                 ShowPopup = false;

@@ -32,5 +32,33 @@ namespace MiriTor.Tests
             AssertPeriod(cut, thisMonth.AddMonths(-1), thisMonth.AddTicks(-1));
             Assert.Empty(cut.FindAll(".modal"));
         }
+
+        [Fact]
+        public void LastYearRunsToTheEndOf31December()
+        {
+            var cut = ChoosePeriod("El año pasado");
+
+            var thisYear = new DateTime(DateTime.Now.Year, 1, 1);
+            AssertPeriod(cut, thisYear.AddYears(-1), thisYear.AddTicks(-1));
+        }
+
+        [Fact]
+        public void TypedDatesReachPreservedVariables()
+        {
+            var cut = ChoosePeriod("El mes pasado");
+
+            // As the browser does: the input event, then the change event, both with seconds.
+            void Type(int field, string value)
+            {
+                cut.FindAll("input[type=datetime-local]")[field].Input(value);
+                cut.FindAll("input[type=datetime-local]")[field].Change(value);
+            }
+
+            Type(0, "2025-03-01T08:30:00");
+            Type(1, "2025-04-15T20:00:00");
+
+            Assert.Equal(new DateTime(2025, 3, 1, 8, 30, 0), PreservedVariables.preservedStartDateTime);
+            Assert.Equal(new DateTime(2025, 4, 15, 20, 0, 0), PreservedVariables.preservedEndDateTime);
+        }
     }
 }
