@@ -1,4 +1,5 @@
 using Bunit;
+using Microsoft.Maui.Storage;
 using MiriTor.Models;
 using MiriTor.Pages;
 using MiriTor.Utils;
@@ -45,7 +46,7 @@ namespace MiriTor.Tests
             await SignIn();
             for (var i = 1; i <= 11; i++)
             {
-                await Utilities.MakeRequestAsync("/api/telveto/send-message-tpv", HttpMethod.Post, new { IdTerminales = "1,3", Message = $"Aviso {i}" }, await Microsoft.Maui.Storage.SecureStorage.GetAsync("token"));
+                await Utilities.MakeRequestAsync("/api/telveto/send-message-tpv", HttpMethod.Post, new { IdTerminales = "1,3", Message = $"Aviso {i}" }, await SecureStorage.GetAsync("token"));
             }
 
             var cut = Render<MessageHistory>();
