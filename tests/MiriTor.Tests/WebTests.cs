@@ -46,6 +46,7 @@ namespace MiriTor.Tests
         {
             await SecureStorage.SetAsync("email", Email);
             await SecureStorage.SetAsync("name", "Cafetería Central");
+            Navigation.NavigateTo("/settings");
             var cut = Render<Settings>();
             cut.WaitForAssertion(() => Assert.Contains("Cafetería Central", cut.Markup));
 
