@@ -27,7 +27,7 @@ namespace MiriTor.Pages
                 terminalsToSend = terminalsToSend + terminal.id.ToString() + ",";
             }
 
-            terminalsToSend = terminalsToSend.Substring(0, terminalsToSend.Length - 1);
+            terminalsToSend = terminalsToSend.TrimEnd(',');
 
             try
             {

@@ -39,5 +39,16 @@ namespace MiriTor.Tests
             var rows = cut.FindAll("tr").Select(row => string.Join("|", row.Children.Select(cell => cell.TextContent))).ToList();
             Assert.Equal(new[] { "TPV Barra|3|85.90", "TPV Terraza|2|42.90", "Total|5|128.80" }, rows.Skip(1));
         }
+
+        [Fact]
+        public async Task ViewDataOpenedWithNoTerminalChosenFinishesLoading()
+        {
+            await SignIn();
+
+            var cut = Render<ViewData>();
+
+            cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("#loading-element")));
+            Assert.Empty(cut.FindAll("tr"));
+        }
     }
 }
