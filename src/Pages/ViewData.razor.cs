@@ -1,7 +1,6 @@
 using MiriTor.Models;
 using MiriTor.Utils;
 using Microsoft.AspNetCore.Components;
-using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
 
