@@ -48,7 +48,7 @@ namespace MiriTor.Pages
         {
             // Both fields are required. With either one empty, no request is sent and no error is
             // shown.
-            if (string.IsNullOrEmpty(Email) | string.IsNullOrEmpty(Password))
+            if (string.IsNullOrEmpty(Email) || string.IsNullOrEmpty(Password))
             {
                 return;
             }
@@ -184,7 +184,7 @@ namespace MiriTor.Pages
                 string password = await SecureStorage.GetAsync("password");
                 string uuid = await SecureStorage.GetAsync("uuid");
 
-                if (!string.IsNullOrEmpty(email) & !string.IsNullOrEmpty(password) & !string.IsNullOrEmpty(uuid))
+                if (!string.IsNullOrEmpty(email) && !string.IsNullOrEmpty(password) && !string.IsNullOrEmpty(uuid))
                 {
                     // Changing state inside OnAfterRenderAsync does not trigger a render by
                     // itself, so the loading overlay needs StateHasChanged.
