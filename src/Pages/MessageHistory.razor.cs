@@ -56,12 +56,11 @@ namespace MiriTor.Pages
             try
             {
                 var requestUri = $"/api/telveto/messages?page={currentPage}&count={count}";
-                var httpMethod = HttpMethod.Get;
                 // The token is read on every load, so each request uses the one most recently
                 // stored by the login page.
                 var token = await SecureStorage.GetAsync("token");
 
-                var response = await Utilities.MakeRequestAsync(requestUri, httpMethod, null, token);
+                var response = await Utilities.MakeRequestAsync(requestUri, HttpMethod.Get, null, token);
 
                 if (response != null)
                 {

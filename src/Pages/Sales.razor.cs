@@ -385,13 +385,10 @@ namespace MiriTor.Pages
 
             //EL MES PASADO
             case 7:  
-                int currentyear = DateTime.Now.Year;
-                int currentmonth = DateTime.Now.Month;
-
                 // Built from the year and month alone, so the day is always 1 and the time is
                 // midnight. AddMonths(-1) then also rolls January back to December of the previous
                 // year.
-                DateTime currentmonthbegin = new DateTime(currentyear, currentmonth, 1);  
+                DateTime currentmonthbegin = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);  
 
                 PreservedVariables.preservedStartDateTime = currentmonthbegin.AddMonths(-1);
                 startDateTime = PreservedVariables.preservedStartDateTime;
@@ -451,10 +448,7 @@ namespace MiriTor.Pages
 
             //EL MES HASTA HOY
             case 10:  
-                int currentyear2 = DateTime.Now.Year;
-                int currentmonth2 = DateTime.Now.Month;
-
-                PreservedVariables.preservedStartDateTime = new DateTime(currentyear2, currentmonth2, 1);
+                PreservedVariables.preservedStartDateTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
                 startDateTime = PreservedVariables.preservedStartDateTime;
                     
                 PreservedVariables.preservedEndDateTime = DateTime.Now;

@@ -25,11 +25,10 @@ namespace MiriTor.Pages
 
             try
             {
-                string path = $"/api/TERMINALES_RESP/search?&Count={1000}&Page={1}";
-                HttpMethod method = HttpMethod.Get;
+                string path = "/api/TERMINALES_RESP/search?&Count=1000&Page=1";
                 string token = await SecureStorage.GetAsync("token");
 
-                var responseMessage = await Utilities.MakeRequestAsync(path, method, null, token, false);
+                var responseMessage = await Utilities.MakeRequestAsync(path, HttpMethod.Get, null, token, false);
 
                 if (responseMessage != null)
                 {
@@ -41,7 +40,7 @@ namespace MiriTor.Pages
                         resultTerminals = terminalsTPV.result;
                         StateHasChanged();
 
-                        if (PreservedVariables.preservedResultTerminals.Count > default(int))
+                        if (PreservedVariables.preservedResultTerminals.Count > 0)
                         {
                             await jsRuntime.InvokeVoidAsync("ChangeSelectedTerminalsColor", PreservedVariables.preservedResultTerminals);
                         }                        

@@ -19,7 +19,7 @@ namespace MiriTor.Pages
 
         private string Business { get; set; }
 
-        private string Version { get; set; } = VersionTracking.Default.CurrentVersion.ToString();
+        private string Version { get; set; } = VersionTracking.Default.CurrentVersion;
         
         protected override async Task OnInitializedAsync()
         {

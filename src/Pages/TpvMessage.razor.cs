@@ -43,10 +43,9 @@ namespace MiriTor.Pages
                         Message = PreservedVariables.preservedMessageText
                     };
 
-                    var method = HttpMethod.Post;                    
                     string token = await SecureStorage.GetAsync("token");
 
-                    var responseMessage = await Utilities.MakeRequestAsync($"/api/telveto/send-message-tpv", method, bodyObject, token, true);
+                    var responseMessage = await Utilities.MakeRequestAsync("/api/telveto/send-message-tpv", HttpMethod.Post, bodyObject, token, true);
 
                     if (responseMessage != null)
                     {
@@ -92,7 +91,7 @@ namespace MiriTor.Pages
             }
             else
             {
-                ResultMessage = $"No es posible enviar un mensaje sin texto, por favor, escriba un mensaje para enviar";
+                ResultMessage = "No es posible enviar un mensaje sin texto, por favor, escriba un mensaje para enviar";
                 ShowResult = true;
                 StateHasChanged();
             }            

@@ -31,9 +31,8 @@ namespace MiriTor.Pages
             try
             {
                 string path = $"/api/telveto/sales?Terminals={terminalsToSend}&From={PreservedVariables.preservedStartDateTime.ToString("yyyy-MM-dd HH:mm")}&To={PreservedVariables.preservedEndDateTime.ToString("yyyy-MM-dd HH:mm")}";
-                HttpMethod method = HttpMethod.Get;
                 string token = await SecureStorage.GetAsync("token");
-                var responseMessage = await Utilities.MakeRequestAsync(path, method, null, token, true);
+                var responseMessage = await Utilities.MakeRequestAsync(path, HttpMethod.Get, null, token, true);
 
                 if (responseMessage != null)
                 {

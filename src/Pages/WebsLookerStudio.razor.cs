@@ -23,9 +23,8 @@ namespace MiriTor.Pages
         {
             try
             {
-                var method = HttpMethod.Get;                
                 string token = await SecureStorage.GetAsync("token");
-                HttpResponseMessage responseMessage = await Utilities.MakeRequestAsync($"/api/telveto/webs", method, null, token, true);
+                HttpResponseMessage responseMessage = await Utilities.MakeRequestAsync("/api/telveto/webs", HttpMethod.Get, null, token, true);
                 if (responseMessage != null)
                 {
                     string result = await responseMessage.Content.ReadAsStringAsync();
